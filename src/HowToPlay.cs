@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Every member is empty, so opening or closing this screen does nothing.
+/// </summary>
+public class HowToPlay : MonoBehaviour {
+	public HowToPlay() {
+	}
+	private void Start() {
+	}
+	private void Update() {
+	}
+	public void Open() {
+	}
+	public void Close() {
+	}
+}
