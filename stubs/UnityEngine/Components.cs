@@ -137,23 +137,21 @@ namespace UnityEngine {
 		public float mass = 1;
 		public float drag;
 		public bool useGravity = true;
-		public bool isKinematic;
 		[NonSerialized] public Vector3 velocity;
-		[NonSerialized] public Vector3 angularVelocity;
+		Vector3 mAngularVelocity;
 
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force) { velocity += force * Time.deltaTime / mass; }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddTorque(float x, float y, float z) { angularVelocity += new Vector3(x, y, z) * Time.deltaTime / mass; }
+		public void AddTorque(float x, float y, float z) { mAngularVelocity += new Vector3(x, y, z) * Time.deltaTime / mass; }
 
 		void IStepped.Step(float deltaTime) {
-			if (isKinematic) { return; }
 			if (useGravity) { velocity += Physics.gravity * deltaTime; }
 			velocity *= Mathf.Max(0, 1 - drag * deltaTime);
 			transform.position += velocity * deltaTime;
-			if (angularVelocity.sqrMagnitude > 0) {
-				transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * deltaTime * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
+			if (mAngularVelocity.sqrMagnitude > 0) {
+				transform.rotation = Quaternion.AngleAxis(mAngularVelocity.magnitude * deltaTime * Mathf.Rad2Deg, mAngularVelocity) * transform.rotation;
 			}
 		}
 	}
@@ -258,7 +256,6 @@ namespace UnityEngine {
 		public string name;
 		public float time;
 		public float speed = 1;
-		public float weight = 1;
 		public int layer;
 		public bool enabled;
 		public WrapMode wrapMode;
@@ -325,8 +322,8 @@ namespace UnityEngine {
 
 		public void Blend(string name, float targetWeight, float fadeLength) {
 			AnimationState state = this[name];
+			// Weights are not simulated: nothing is drawn.
 			state.enabled = true;
-			state.weight = targetWeight;
 		}
 
 		public void CrossFadeQueued(string name) { mQueued.Enqueue(name); }

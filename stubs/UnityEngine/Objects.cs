@@ -272,7 +272,6 @@ namespace UnityEngine {
 		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 
-		public int childCount { get { return mChildren.Count; } }
 		public int GetChildCount() { return mChildren.Count; }
 		public Transform GetChild(int index) { return mChildren[index]; }
 
