@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -144,5 +145,63 @@ public class WorldTests {
 		Assert.Contains("Title", play.Host.Show());
 		Assert.True(play.Scene.MainMenu.gameObject.activeSelf);
 		Assert.False(play.Scene.Popper.Active);
+	}
+
+	[Fact]
+	public void AmbientEffectsRunOnTimeAndOnTheBeat() {
+		var play = new Play();
+		AnimationState spin = play.Scene.MainMenu.BeginItem.transform.Find("Sakura").animation["SakuraSpin"];
+		play.Run("hover BeginItem on", "wait 0.5");
+		Assert.InRange(spin.time, 0.45f, 0.55f);
+		play.Run("hover BeginItem off", "wait 0.5");
+		Assert.Equal(0, spin.time);
+		UISprite lantern = GameObject.Find("Lantern").GetComponent<UISprite>(), drum = GameObject.Find("Drum").GetComponent<UISprite>();
+		var lanterns = new HashSet<string>();
+		var drums = new HashSet<string>();
+		for (int i = 0; i < 120; i++) {
+			int measure = play.Scene.Tempo.Measure;
+			string beat = drum.spriteName;
+			play.Host.Frames(1);
+			Assert.True(beat == drum.spriteName || measure != play.Scene.Tempo.Measure);
+			lanterns.Add(lantern.spriteName);
+			drums.Add(drum.spriteName);
+		}
+		Assert.Equal(3, lanterns.Count);
+		Assert.Equal(2, drums.Count);
+		play.Run("key");
+		Assert.True(GameObject.Find("HowToPlayInfo").animation.IsPlaying("HowToPlayOpen"));
+		Assert.True(GameObject.Find("HowToPlayInfo").GetComponent<ActiveAnimation>().enabled);
+		Assert.Null(GameObject.Find("PressAnyKey"));
+		Leaf petal = (Leaf)UnityEngine.Object.FindObjectsOfType(typeof(Leaf)).Last();
+		float height = petal.transform.position.y;
+		play.Run("wait 1");
+		Assert.True(petal.transform.position.y < height);
+		play.Run("wait 4");
+		Assert.True(petal == null);
+		Assert.InRange(UnityEngine.Object.FindObjectsOfType(typeof(Leaf)).Length, 10, 20);
+		Transform scarf = play.Scene.Player.transform.Find("Scarf");
+		CharacterJoint joint = scarf.GetComponentInChildren<CharacterJoint>();
+		Assert.Equal(new[] { -20f, 70f, 40f, 0.5f }, new[] { joint.lowTwistLimit.limit, joint.highTwistLimit.limit, joint.swing1Limit.limit, joint.swing2Limit.spring });
+		Assert.True(scarf.GetComponentInChildren<Rigidbody>().velocity.magnitude > 0);
+	}
+
+	[Fact]
+	public void DebugToolsSetTheRankTheMusicAndTheTestAnimation() {
+		var play = new Play();
+		play.Run("button 3", "wait 0.1");
+		Assert.Equal(3, play.Scene.Popper.Rank);
+		play.Scene.CrossFader.dDebug = true;
+		AudioSource[] sides = play.Scene.CrossFader.GetComponentsInChildren<AudioSource>();
+		play.Run("wait 0.1", "button Side1", "wait 2");
+		Assert.Equal(new[] { 0f, 1f }, sides.Select(s => s.volume));
+		play.Run("button Stop", "wait 0.1");
+		Assert.DoesNotContain(sides, s => s.isPlaying);
+		Animation anim = GameObject.Find("AnimTestModel").animation;
+		play.Run("button AttackL", "wait 1");
+		Assert.True(anim.IsPlaying("AttackL"));
+		play.Run("key");
+		Assert.False(anim.IsPlaying("AttackL"));
+		Assert.True(anim.IsPlaying("AttackR"));
+		Assert.True(anim.IsPlaying("RunOrg"));
 	}
 }
