@@ -83,7 +83,8 @@ public class Scene {
 		GameObject popper = Make("Popper", runner.transform, 0, 0, 1);
 		Tempo = popper.AddComponent<Tempo>();
 		Popper = popper.AddComponent<Popper>();
-		Popper.MoveTarget = Make("MoveTarget", runner.transform, 0, 0, 1.5f).transform;
+		// Enemies come in from the left, end beside the runner and face the point ahead of him.
+		Popper.MoveTarget = Make("MoveTarget", runner.transform, -1, 0, 1.5f).transform;
 		Popper.PopObject = EnemyPrefab();
 
 		GameObject music = Make("Music", null);

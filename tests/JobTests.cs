@@ -52,6 +52,9 @@ public class JobTests {
 		Assert.Equal(e.PopMeasure + 3, play.Scene.Tempo.Measure);
 		Assert.InRange(play.Scene.Tempo.InMeasureTime - 0.25f * e.PopMeasureDiv2, 0, 0.02f);
 		Assert.True(sounds[0].isPlaying);
+		Func<float> facing = () => Vector3.Dot(e.transform.forward, (runner.position + runner.forward * 1.5f - play.Scene.Popper.MoveTarget.position).normalized);
+		play.Run("wait 0.5");
+		Assert.True(facing() > 0.9999f);
 		var blade = GameObject.Find("Blade(Clone)").GetComponent<TimeTrailRanderer>();
 		Assert.Equal("TrailA", blade.PosA.name);
 		Assert.True(play.Until(() => blade.Emit, 5));
