@@ -49,7 +49,11 @@ public class Host {
 				go.SendMessage("OnPress", false);
 				return;
 			case "hover": go.SendMessage("OnHover", args.Length > 1 && args[1] == "on"); return;
-			case "slide": go.GetComponent<UISlider>().sliderValue = Number(args[1]); return;
+			case "slide":
+				UISlider slider = go.GetComponent<UISlider>();
+				if (slider == null) { Engine.Output("no slider on " + args[0]); }
+				else { slider.sliderValue = Number(args[1]); }
+				return;
 		}
 	}
 
