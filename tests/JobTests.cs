@@ -121,7 +121,7 @@ public class JobTests {
 		Assert.True(play.Until(() => kappa.IsBestTiming, 5));
 		play.Run("key");
 		Assert.True(kappa.IsBustered);
-		Suika halves = ((Suika[])Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(Suika)), o => (Suika)o)).Single();
+		Suika halves = Play.All<Suika>().Single();
 		Vector3 right = halves.RightObject.transform.position, left = halves.LeftObject.transform.position;
 		play.Run("wait 0.5");
 		Assert.True(Vector3.Distance(halves.RightObject.transform.position, right) > 0.5f);

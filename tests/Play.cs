@@ -33,6 +33,13 @@ public class Play {
 		return condition();
 	}
 
+	/// <summary>
+	/// The active components of a type, in the order they were made.
+	/// </summary>
+	public static T[] All<T>() where T : Component {
+		return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(T)), o => (T)o);
+	}
+
 	public static Enemy[] Enemies() {
 		return Array.ConvertAll(GameObject.FindGameObjectsWithTag("Enemy"), go => go.GetComponent<Enemy>());
 	}

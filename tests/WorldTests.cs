@@ -12,8 +12,7 @@ public class WorldTests {
 	/// The ring slots of the pieces of that name: slot i is turned -11.25 i degrees.
 	/// </summary>
 	static int[] Slots(string name) {
-		return Array.FindAll((Renderer[])Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(Renderer)), o => (Renderer)o), r => r.name == name)
-			.Select(r => (int)Math.Round(Mathf.Repeat(-r.transform.eulerAngles.y, 360) / 11.25f) % 32).OrderBy(i => i).ToArray();
+		return Play.All<Renderer>().Where(r => r.name == name).Select(r => (int)Math.Round(Mathf.Repeat(-r.transform.eulerAngles.y, 360) / 11.25f) % 32).OrderBy(i => i).ToArray();
 	}
 
 	static void MoveRunner(Play play, float slots) {
@@ -172,13 +171,13 @@ public class WorldTests {
 		Assert.True(GameObject.Find("HowToPlayInfo").animation.IsPlaying("HowToPlayOpen"));
 		Assert.True(GameObject.Find("HowToPlayInfo").GetComponent<ActiveAnimation>().enabled);
 		Assert.Null(GameObject.Find("PressAnyKey"));
-		Leaf petal = (Leaf)UnityEngine.Object.FindObjectsOfType(typeof(Leaf)).Last();
+		Leaf petal = Play.All<Leaf>().Last();
 		float height = petal.transform.position.y;
 		play.Run("wait 1");
 		Assert.True(petal.transform.position.y < height);
 		play.Run("wait 4");
 		Assert.True(petal == null);
-		Assert.InRange(UnityEngine.Object.FindObjectsOfType(typeof(Leaf)).Length, 10, 20);
+		Assert.InRange(Play.All<Leaf>().Length, 10, 20);
 		Transform scarf = play.Scene.Player.transform.Find("Scarf");
 		CharacterJoint joint = scarf.GetComponentInChildren<CharacterJoint>();
 		Assert.Equal(new[] { -20f, 70f, 40f, 0.5f }, new[] { joint.lowTwistLimit.limit, joint.highTwistLimit.limit, joint.swing1Limit.limit, joint.swing2Limit.spring });
