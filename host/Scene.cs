@@ -277,9 +277,10 @@ public class Scene {
 		crash.AddForceYMax = 200;
 		for (int i = 1; i <= 3; i++) { Mesh(Make("Piece" + i, enemy.Suika_Crash.transform, 0.1f * i, 0.1f, 0), "Suika").gameObject.AddComponent<Rigidbody>(); }
 		enemy.SuikaCrashed = new AudioClip("SuikaCrashed", 1);
-		// Both inside the Kappa's run to its peak (1.5 s), so its melon shows and flies.
-		enemy.SuikaVisibleTime = 0.25f;
-		enemy.SuikaReleaseTime = 0.5f;
+		// Both early in the Kappa's run to its peak (1.5 s), so its melon shows, flies, and lands only
+		// after the slash window has closed.
+		enemy.SuikaVisibleTime = 0.1f;
+		enemy.SuikaReleaseTime = 0.2f;
 		return prefab;
 	}
 

@@ -19,8 +19,8 @@ public class CameraBillboard : MonoBehaviour {
 	public Vector3 Offset;
 	
 	void Awake() {
-		// Replaces whatever is set in the inspector; with no main camera Update does nothing.
-		CameraTransform = Camera.main.transform;
+		// The main camera replaces whatever is set in the inspector; with neither, Update does nothing.
+		if (null != Camera.main) { CameraTransform = Camera.main.transform; }
 	}
 	
 	// Update is called once per frame

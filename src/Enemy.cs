@@ -762,8 +762,8 @@ public class Enemy : MonoBehaviour
 			return false;
 		}
 
-		// 西瓜は割と遅く飛んでくるので大目にとる
-		if (mType == Type.Kappa && range >= 5e-2f * Tempo.Inst.MeasureOfMSec)
+		// The melon flies in slowly, so a Kappa keeps the whole half-measure window too.
+		if (mType == Type.Kappa && range >= 0.5f * Tempo.Inst.MeasureOfMSec)
 		{
 			return false;
 		}

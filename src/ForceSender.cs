@@ -51,6 +51,7 @@ public class ForceSender : MonoBehaviour {
 		// Replaces any array set in the inspector with this object's child rigidbodies.
 		Targets = GetComponentsInChildren<Rigidbody>();
 		restart();
+		mLastPos = transform.position;
 	}
 
 	void Update () {
@@ -73,8 +74,7 @@ public class ForceSender : MonoBehaviour {
 
 		// 渡す力
 		var p = ((-transform.forward) * (force * Time.deltaTime * rate));	// 向きに係数かける
-		// Points against the movement, scaled by VelRate and capped at VelLimit; the first frame
-		// measures from the origin.
+		// Points against the movement, scaled by VelRate and capped at VelLimit.
 		Vector3 vel = mLastPos - transform.position;
 		vel *= VelRate;
 		if (vel.magnitude > VelLimit) {

@@ -48,7 +48,7 @@ public class OrbitMover : MonoBehaviour {
 
 		Vector3 v		= new Vector3( Mathf.Cos(rot), 0, Mathf.Sin(rot) );
 		Vector3 w		= v * mLength;
-		Vector3 pos		= Target.position + new Vector3(w.x, transform.position.y, w.z);
+		Vector3 pos		= Target.position + new Vector3(w.x, transform.position.y - Target.position.y, w.z);
 		
 		// 進行方向のベクトルを求める
 		Vector3 dv		= ( pos - transform.position ).normalized;

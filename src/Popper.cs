@@ -547,7 +547,7 @@ public class Popper: MonoBehaviour {
       float ss = s.Measure + s.InMeasureDiv2 / 2f - mTempo.Measure - mTempo.InMeasureTime / mTempo.MeasureOfMSec;
       float ee = ss + Enemy.GetLifeMeasureDiv2(s.Type) / 2f;
       float min = center + width_per_measure * ss;
-      float wid = width_per_measure * ee;
+      float wid = width_per_measure * (ee - ss);
       if (min + wid < 0 || min > Screen.width) {
         continue;
       }
@@ -561,7 +561,7 @@ public class Popper: MonoBehaviour {
 
       float elapsed = -c.Elapsed / mTempo.MeasureOfMSec;
       float wait_time = c.WaitTime / mTempo.MeasureOfMSec;        
-      float busted = Enemy.GetLifeMeasureDiv2(c.EnemyType);
+      float busted = Enemy.GetLifeMeasureDiv2(c.EnemyType) / 2f;
 
       float min = center + width_per_measure * elapsed;
       float wid = width_per_measure * wait_time;

@@ -81,10 +81,9 @@ public class SoundCrossFader : MonoBehaviour {
 			return;
 		}
 
-		// Once the fade reaches its target no volume is written, so Volume changes only take
-		// effect on the next fade.
-		if (true == mIsPlayingSide0 && 0.0f == mDelta) { return; }
-		if (false == mIsPlayingSide0 && 1.0f == mDelta) { return; }
+		// Once the fade has reached its target and that side plays at Volume, no volume is written.
+		if (true == mIsPlayingSide0 && 0.0f == mDelta && Volume == maSounds[0].audio.volume) { return; }
+		if (false == mIsPlayingSide0 && 1.0f == mDelta && Volume == maSounds[1].audio.volume) { return; }
 
 		if (true == mIsPlayingSide0) {
 			// Side 0 fades in over FadeTimeTo0 and side 1 over FadeTimeTo1, so the two directions
@@ -108,8 +107,8 @@ public class SoundCrossFader : MonoBehaviour {
 				s.Play();
 				s.audio.volume = 0.0f;
 			}
-			if (iIsSide0) { maSounds[0].audio.volume = Volume; }
-			else { maSounds[1].audio.volume = Volume; }
+			if (iIsSide0) { maSounds[0].audio.volume = Volume; mDelta = 0.0f; }
+			else { maSounds[1].audio.volume = Volume; mDelta = 1.0f; }
 		}
 
 		// The incoming side jumps to the outgoing side's play position so the switch stays on the

@@ -102,9 +102,8 @@ public class TweetButton : MonoBehaviour {
 
 			phrase				+= ("http://games.example/unity/sakuraken/webplayer.html");				//&text={ツイート文}
 			
-			// The text is added without URL encoding, so the non-ASCII text and spaces are sent as
-			// they are.
-			url					+= "&text=" + phrase;
+			// The text is URL encoded, so its non-ASCII text, spaces and link survive the query.
+			url					+= "&text=" + Uri.EscapeDataString(phrase);
 			url					+= "&hashtags=sakuraken";
 
 			Application.OpenURL(url);

@@ -131,6 +131,22 @@ public class JobTests {
 		Assert.True(halves == null);
 	}
 
+	/// <summary>
+	/// A melon cut a few frames off the peak, within the half-measure window, breaks as an early or
+	/// a late cut.
+	/// </summary>
+	[Theory]
+	[InlineData(-3, "Suika_Fast(Clone)")]
+	[InlineData(12, "Suika_Slow(Clone)")]
+	public void MelonCutOffThePeakBreaksEarlyOrLate(int frames, string pieces) {
+		var play = new Play();
+		Enemy kappa = Kappa(play);
+		Assert.True(play.Until(() => kappa.Elapsed - Play.ToPeak(kappa) >= (frames - 0.5f) * Host.Step, 10));
+		play.Run("key");
+		Assert.True(kappa.IsBustered);
+		Assert.Equal(pieces, Play.All<Suika>().Single().name);
+	}
+
 	[Fact]
 	public void UnslashedEnemyHurtsTheRunner() {
 		var play = new Play();
@@ -203,7 +219,7 @@ public class JobTests {
 		Assert.Equal(total, play.Scene.Score.HiScore);
 		Assert.True(play.Scene.MainMenu.TweetItem.activeSelf);
 		play.Run("press TweetItem");
-		Assert.Contains(play.Log, l => l.StartsWith("OpenURL https://") && l.Contains(string.Format("褒賞金 {0} 両", total)));
+		Assert.Contains(play.Log, l => l.StartsWith("OpenURL https://") && Uri.UnescapeDataString(l).Contains(string.Format("褒賞金 {0} 両", total)));
 		Assert.DoesNotContain(play.Log, l => l.StartsWith("Error"));
 	}
 
@@ -214,5 +230,27 @@ public class JobTests {
 		Assert.Equal("0.3", play.Log.Last());
 		Assert.Equal(0.3f, AudioListener.volume);
 		Assert.All(play.Scene.MainMenu.GetComponentsInChildren<UIButtonSound>(), s => Assert.Equal(0.3f, s.volume));
+	}
+
+	[Fact]
+	public void CrossFaderStartsOnItsSideAndComesBackFromMuteAndTheJingle() {
+		var play = new Play();
+		SoundCrossFader fader = play.Scene.CrossFader;
+		AudioSource[] sides = fader.GetComponentsInChildren<AudioSource>();
+		fader.Mute();
+		play.Run("wait 0.1");
+		Assert.Equal(new[] { 0f, 0f }, sides.Select(s => s.volume));
+		fader.Play(true);
+		play.Run("wait 0.1");
+		Assert.Equal(new[] { 1f, 0f }, sides.Select(s => s.volume));
+		fader.Stop();
+		fader.Play(false);
+		play.Run("wait 0.5");
+		Assert.Equal(new[] { 0f, 1f }, sides.Select(s => s.volume));
+		fader.PlayClear();
+		play.Run("wait 1");
+		fader.Play(false);
+		play.Run("wait 0.1");
+		Assert.Equal(new[] { 0f, 1f }, sides.Select(s => s.volume));
 	}
 }

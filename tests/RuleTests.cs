@@ -183,7 +183,7 @@ public class RuleTests {
 		play.Run("wait 0.1");
 		for (int i = 0; i < 20; i++) {
 			play.Run("press TweetItem");
-			string url = play.Log.Last();
+			string url = Uri.UnescapeDataString(play.Log.Last());
 			int at = url.IndexOf("&text=") + 6;
 			seen.Add(url.Substring(at, 4));
 			Assert.Contains(string.Format("褒賞金 {0} 両", best), url);

@@ -115,7 +115,10 @@ public class WorldTests {
 	public void OrbitAngleWrapsPastAFullTurn() {
 		var play = new Play();
 		OrbitMover mover = play.Scene.Mover;
+		// A raised centre leaves the runner on his own height.
+		mover.Target.position += Vector3.up * 10;
 		play.Run("press BeginItem", "wait 1");
+		Assert.Equal(0, mover.transform.position.y, 3);
 		play.Scene.Player.transform.position = new Vector3(500 * Mathf.Cos(-0.001f), 0, 500 * Mathf.Sin(-0.001f));
 		play.Host.Frames(1);
 		Assert.InRange(mover.mRot, 2 * Mathf.PI - 0.002f, 2 * Mathf.PI);
