@@ -141,8 +141,7 @@ public class JobTests {
 	public void MelonCutOffThePeakBreaksEarlyOrLate(int frames, string pieces) {
 		var play = new Play();
 		Enemy kappa = Kappa(play);
-		Assert.True(play.Until(() => kappa.Elapsed - Play.ToPeak(kappa) >= (frames - 0.5f) * Host.Step, 10));
-		play.Run("key");
+		play.KeyOffPeak(kappa, frames);
 		Assert.True(kappa.IsBustered);
 		Assert.Equal(pieces, Play.All<Suika>().Single().name);
 	}

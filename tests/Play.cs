@@ -68,6 +68,15 @@ public class Play {
 	public static float ToPeak(Enemy e) { return e.WaitTime + e.mAwakeTime + e.PeakTime; }
 
 	/// <summary>
+	/// Presses a key that number of frames from the enemy's peak. The key's frame sees the enemy as
+	/// the frame before left it.
+	/// </summary>
+	public void KeyOffPeak(Enemy e, int frames) {
+		Assert.True(Until(() => e.Elapsed - ToPeak(e) >= (frames - 0.5f) * Host.Step, 10));
+		Run("key");
+	}
+
+	/// <summary>
 	/// With auto play on, plays until the round's result opens, then steps through it with keys.
 	/// </summary>
 	public void PlayRound() {

@@ -73,9 +73,7 @@ public class RuleTests {
 	public void GradeGoesByTheKeysDistanceFromThePeak(int frames, Score.GradeType expected) {
 		var play = new Play();
 		Enemy e = play.FirstEnemy();
-		// The key's frame sees the enemy as the frame before left it.
-		Assert.True(play.Until(() => e.Elapsed - Play.ToPeak(e) >= (frames - 0.5f) * Host.Step, 10));
-		play.Run("key");
+		play.KeyOffPeak(e, frames);
 		Assert.True(e.IsBustered);
 		Assert.Equal(1, play.Scene.Score.SetValues[(int)expected]);
 	}
