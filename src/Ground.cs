@@ -58,19 +58,18 @@ public class Ground : MonoBehaviour {
 		GameObject newpart;
 
 		
-		// The flag name is inverted: true means an ordinary ground piece, and false builds a river
-		// piece.
-		bool isRiver = true;
+		// True builds an ordinary ground piece, and false builds a river piece.
+		bool isGround = true;
 		
 		// ランクが変化したとき川をつくる
 		if( mLastRank != Popper.Inst.Rank ){
-			isRiver = false;
+			isGround = false;
 			
 			mLastRank = Popper.Inst.Rank;
 		}
 		
 		// 川以外
-		if(isRiver){
+		if(isGround){
 			rot = Quaternion.Euler( PartObject.transform.rotation.eulerAngles.x , rad, 0);
 			newpart = (GameObject)Instantiate(PartObject,
 				transform.position,
