@@ -40,12 +40,12 @@ public class Popper: MonoBehaviour {
 
   public static Popper Inst { get { return sInst; } }
 
+  public bool IsEndAll { get { return mRound == Rounds; } }
+  public bool IsEndRound { get { return mRestSet == 0 && IsEndSet; } }
   /// <summary>
   /// A set is done only when every tagged Enemy is busted or finished and nothing is left to pop or
   /// queued.
   /// </summary>
-  public bool IsEndAll { get { return mRound == Rounds; } }
-  public bool IsEndRound { get { return mRestSet == 0 && IsEndSet; } }
   public bool IsEndSet {
     get {
       GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
@@ -154,7 +154,7 @@ public class Popper: MonoBehaviour {
       }
       mIsKappaPopped = true;
       return Enemy.Type.Kappa;
-    };
+    }
 
     Debug.LogError("GetEnemy");
     return Enemy.Type.Nomin;
@@ -377,25 +377,25 @@ public class Popper: MonoBehaviour {
 
     // 衝突しなくなるまで生成を遅らせる.
     while (true) {
-      // is_collision true means free slot despite its name; any touch, or overlap when crossing is
-      // disabled, pushes the slot later and retries.
-      bool is_collision = true;
+      // Any touch, or overlap when crossing is disabled, marks the slot as taken, pushes it later
+      // and retries.
+      bool is_free = true;
 
       int life = Enemy.GetLifeMeasureDiv2(iType);
       MeasureRange w = new MeasureRange(ret.TotalDiv2, life);
       foreach (MeasureRange r in list) {
         if (w.Touch(r)) {
-          is_collision = false;
+          is_free = false;
           break;
         }
         if (!iEnableCross) {
           if (w.Intersect(r)) {
-            is_collision = false;
+            is_free = false;
             break;
           }
         }
       }
-      if (!is_collision) {
+      if (!is_free) {
         if (iEnableDiv2) {
           // Without Div2 the slot moves a whole measure, so the half-measure part set by the
           // caller is kept.
@@ -524,19 +524,19 @@ public class Popper: MonoBehaviour {
     for (int m = st_measure; m <= ed_measure; m++) {
       // Measure m is placed relative to the current fractional position, so ticks scroll as the
       // music plays; one measure is an eighth of the usable width.
-      float bbb = m - st_measure - kShowRange - mTempo.InMeasureTime / mTempo.MeasureOfMSec;
-      float mmm = center + width_per_measure * bbb;
+      float from_now = m - st_measure - kShowRange - mTempo.InMeasureTime / mTempo.MeasureOfMSec;
+      float measure_x = center + width_per_measure * from_now;
       for (int d = 0; d < 2; d++) {
-        float mm = mmm + d * width_per_measure / 2;
-        if (mm < 0 || mm > Screen.width) {
+        float tick_x = measure_x + d * width_per_measure / 2;
+        if (tick_x < 0 || tick_x > Screen.width) {
           continue;
         }
-        GUI.DrawTexture(new Rect(mm, b, 2, 8 - d * 4), PlaneTextures.Instance.TexB);
+        GUI.DrawTexture(new Rect(tick_x, b, 2, 8 - d * 4), PlaneTextures.Instance.TexB);
       }
-      if (mmm < 0 || mmm > Screen.width) {
+      if (measure_x < 0 || measure_x > Screen.width) {
         continue;
       }
-      GUI.Label(new Rect(mmm, b + 2, 30, 20), m.ToString());
+      GUI.Label(new Rect(measure_x, b + 2, 30, 20), m.ToString());
     }
 
     int draw_count = 0;
