@@ -163,7 +163,7 @@ public class Scene {
 		RoundResult.GameSequence = Sequence;
 		RoundResult.Audio = new AudioClip("ResultClose", 0.5f);
 		RoundResult.SpriteRound = Sprite(result, "Round", "RoundEnd1");
-		RoundResult.BackSGroundlash = Sprite(result, "Back", "Back").gameObject.AddComponent<UISlider>();
+		RoundResult.BackGroundSlash = Sprite(result, "Back", "Back").gameObject.AddComponent<UISlider>();
 		RoundResult.PushAnyKey = Label(result, "PushAnyKey", "Push any key").gameObject;
 		for (int i = 1; i <= 5; i++) {
 			GameObject line = Make(i < 5 ? "Line" + i : "LineSum", result.transform);

@@ -10,7 +10,7 @@ public class RoundResult : MonoBehaviour
 	
 	public GameSequence GameSequence;
 	public UISprite SpriteRound;
-	public UISlider BackSGroundlash;
+	public UISlider BackGroundSlash;
 	public GameObject PushAnyKey;
 	
 	const int LINES = 4;
@@ -106,7 +106,7 @@ public class RoundResult : MonoBehaviour
 				if(a > 0.2f) {
 					v = Mathf.Min(2.5f * a, 1.0f);
 				}
-				BackSGroundlash.sliderValue = v;
+				BackGroundSlash.sliderValue = v;
 			}
 			
 			bool bAllDone = true;
@@ -199,7 +199,7 @@ public class RoundResult : MonoBehaviour
 		maMoveValues = new ValueAtoB[LINES+1];
 		
 		SpriteRound.spriteName = string.Format("RoundEnd{0}",(iRound+1));
-		BackSGroundlash.sliderValue = 0;
+		BackGroundSlash.sliderValue = 0;
 		
 		
 		PushAnyKey.SetActive(false);
