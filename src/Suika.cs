@@ -33,20 +33,20 @@ public class Suika : MonoBehaviour
 		Quaternion angle = Quaternion.Euler(0f, Random.Range(-ForwardAngle, ForwardAngle), 0f);
 
 		Vector3 forward = angle*Forward;
-		float torqueR = Random.Range(TorqueLow, TorqueHigh);
 		float torqueL = Random.Range(TorqueLow, TorqueHigh);
-		float yR = Random.Range(ForceYMin, ForceYMax);
+		float torqueR = Random.Range(TorqueLow, TorqueHigh);
 		float yL = Random.Range(ForceYMin, ForceYMax);
+		float yR = Random.Range(ForceYMin, ForceYMax);
 		float lowerX = Random.Range(ForceLowerMinX, ForceLowerMaxX);
 		float upperX = Random.Range(ForceUpperMinX, ForceUpperMaxX);
 
-		RightObject.AddTorque(Random.Range(1f,2f),torqueL,Random.Range(1f,2f));
-		LeftObject.AddTorque(Random.Range(1f,2f),torqueR,Random.Range(1f,2f));
+		RightObject.AddTorque(Random.Range(1f,2f),torqueR,Random.Range(1f,2f));
+		LeftObject.AddTorque(Random.Range(1f,2f),torqueL,Random.Range(1f,2f));
 
 		// Right half takes the upper X range and left half the lower, so differing ranges send
 		// them apart.
-		Vector3 rightForce = forward*upperX+Vector3.up*yL;
-		Vector3 leftForce = forward*lowerX+Vector3.up*yR;
+		Vector3 rightForce = forward*upperX+Vector3.up*yR;
+		Vector3 leftForce = forward*lowerX+Vector3.up*yL;
 
 		RightObject.AddForce(rightForce);
 		LeftObject.AddForce(leftForce);
