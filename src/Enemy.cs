@@ -495,8 +495,6 @@ public class Enemy : MonoBehaviour
 		// mObjectElapsedは1秒で1進む
 		mObjectElapsed += Time.deltaTime;
 		UpdateAnim();
-		Vector3 velPos = transform.position;
-		velPos += Time.deltaTime * transform.forward;
 
 
 		// mTimeDelta can be shortened when a phase ends partway through a frame. The leftover time
@@ -529,8 +527,7 @@ public class Enemy : MonoBehaviour
 			Transform playerTrans = GameObject.FindGameObjectWithTag("Player").transform;
 			Vector3 playerPos = playerTrans.position + playerTrans.forward * 1.5f;
 			Quaternion rotateTo = Quaternion.LookRotation(playerPos - mMoveTarget.position, Vector3.up);
-			Quaternion slerped = Quaternion.Lerp(transform.rotation, rotateTo, asScale);
-			transform.rotation = slerped;
+			transform.rotation = Quaternion.Lerp(transform.rotation, rotateTo, asScale);
 
 			mAwakeCounter -= mTimeDelta;
 			if (mAwakeCounter > 0)

@@ -119,17 +119,14 @@ public class PlayerAnim: MonoBehaviour {
     Mover.RotSpeed = Mathf.Lerp(Mover.RotSpeed, base_speed * rot_speed, p);
     Mover.BaseSpeed =Mathf.Lerp(Mover.BaseSpeed, run_speed * rot_speed, p);
 
-    var t = Tempo.Inst.GetComponent<Tempo>();
+    var t = Tempo.Inst;
     // Clip time in measures since start_measure, so one loop of each locomotion clip spans one
     // measure when the clip is one second long.
     float beat = t.Measure - start_measure + t.InMeasureDelta;
 
-    var w = this.gameObject.animation["Wait"];
-    w.time = beat;
-    var a = this.gameObject.animation["Walk"];
-    a.time = beat;
-    var i = this.gameObject.animation["RunOrg"];
-    i.time = beat;
+    this.gameObject.animation["Wait"].time = beat;
+    this.gameObject.animation["Walk"].time = beat;
+    this.gameObject.animation["RunOrg"].time = beat;
   }
 
   void SetState(MoveState iState) {

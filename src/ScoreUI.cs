@@ -119,12 +119,10 @@ public class ScoreUI : MonoBehaviour
 				go.transform.parent = IconsParent.transform;
 				
 				UISprite s = go.GetComponent<UISprite>();
-				Vector3 v = s.transform.localPosition;
 				
 				s.transform.localRotation = Quaternion.Euler(0,0,UnityEngine.Random.Range(-RandomRot,RandomRot));
 				
-				v = new Vector3(a,b,mostdepth);
-				s.transform.localPosition = v;
+				s.transform.localPosition = new Vector3(a,b,mostdepth);
 				
 				int SylsNo = UnityEngine.Random.Range(0,IconSpriteNames.Length);
 				s.spriteName = IconSpriteNames[SylsNo].name;

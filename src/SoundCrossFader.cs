@@ -36,10 +36,9 @@ public class SoundCrossFader : MonoBehaviour {
 	void Reset() {
 		mIsPlayingSide0 = true;
 		mDelta = 0.0f;
-		var speed = StartPoint;
 		// Both tracks are set to the same start time so a later crossfade stays in sync.
-		maSounds[0].audio.time = speed;
-		maSounds[1].audio.time = speed;
+		maSounds[0].audio.time = StartPoint;
+		maSounds[1].audio.time = StartPoint;
 	}
 
 	void Start () {
@@ -73,11 +72,9 @@ public class SoundCrossFader : MonoBehaviour {
 			// side 1 is cut at once, and the jingle fades in.
 			mDelta = Mathf.Min(1.0f, mDelta + Time.deltaTime / FadeTimeCleared);
 
-			var mult0 = mDelta * Volume;
-			var mult1 = (1.0f-mDelta) * Volume * 0.75f;
-			maSounds[0].audio.volume = mult1;
+			maSounds[0].audio.volume = (1.0f-mDelta) * Volume * 0.75f;
 			maSounds[1].audio.volume = 0.0f;
-			mAudioSourceClear.audio.volume = mult0;
+			mAudioSourceClear.audio.volume = mDelta * Volume;
 			return;
 		}
 
@@ -93,10 +90,8 @@ public class SoundCrossFader : MonoBehaviour {
 			mDelta = Mathf.Min(1.0f, mDelta + Time.deltaTime / FadeTimeTo1);
 		}
 
-		var mult0_1 = (1.0f-mDelta) * Volume;
-		var mult1_1 = mDelta * Volume;
-		maSounds[0].audio.volume = mult0_1;
-		maSounds[1].audio.volume = mult1_1;
+		maSounds[0].audio.volume = (1.0f-mDelta) * Volume;
+		maSounds[1].audio.volume = mDelta * Volume;
 	}
 
 	public void Play(bool iIsSide0) {
