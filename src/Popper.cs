@@ -524,7 +524,7 @@ public class Popper: MonoBehaviour {
     for (int m = st_measure; m <= ed_measure; m++) {
       // Measure m is placed relative to the current fractional position, so ticks scroll as the
       // music plays; one measure is an eighth of the usable width.
-      float from_now = m - st_measure - kShowRange - mTempo.InMeasureTime / mTempo.MeasureOfMSec;
+      float from_now = m - st_measure - kShowRange - mTempo.InMeasureDelta;
       float measure_x = center + width_per_measure * from_now;
       for (int d = 0; d < 2; d++) {
         float tick_x = measure_x + d * width_per_measure / 2;
@@ -544,7 +544,7 @@ public class Popper: MonoBehaviour {
     foreach (PopSequence s in maQueue) {
       // Queued spawns draw as red bars in measures from now; each bar stacks above the previous
       // row.
-      float ss = s.Measure + s.InMeasureDiv2 / 2f - mTempo.Measure - mTempo.InMeasureTime / mTempo.MeasureOfMSec;
+      float ss = s.Measure + s.InMeasureDiv2 / 2f - mTempo.Measure - mTempo.InMeasureDelta;
       float ee = ss + Enemy.GetLifeMeasureDiv2(s.Type) / 2f;
       float min = center + width_per_measure * ss;
       float wid = width_per_measure * (ee - ss);

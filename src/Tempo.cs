@@ -92,12 +92,11 @@ public class Tempo : MonoBehaviour {
 	void OnGUI() {
 		if (false == dDebug) { return; }
 
-		float technicalWidth = 50.0f;
-		float technicalHeight = 4.0f;
+		float barWidth = 50.0f;
+		float barHeight = 4.0f;
 		float margin = 2.0f;
-		float tension = InMeasureTime / MeasureOfMSec;
-		Vector2 pos = new Vector2(Screen.width - technicalWidth - margin, Screen.height - technicalHeight - margin);
-		GUI.DrawTexture(new Rect(pos.x, pos.y, technicalWidth, technicalHeight), PlaneTextures.Instance.TexW);
-		GUI.DrawTexture(new Rect(pos.x, pos.y, technicalWidth * tension, technicalHeight), PlaneTextures.Instance.TexB);
+		Vector2 pos = new Vector2(Screen.width - barWidth - margin, Screen.height - barHeight - margin);
+		GUI.DrawTexture(new Rect(pos.x, pos.y, barWidth, barHeight), PlaneTextures.Instance.TexW);
+		GUI.DrawTexture(new Rect(pos.x, pos.y, barWidth * InMeasureDelta, barHeight), PlaneTextures.Instance.TexB);
 	}
 }
