@@ -24,11 +24,11 @@ public class AnimTest : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(Input.anyKeyDown){
-			Action1();
+			SwitchTestAnim();
 		}
 	}
 	
-	void Action1(){
+	void SwitchTestAnim(){
 		if(mIsPlayingA){
 			animation.CrossFade(TestAnimNameA, TestAnimFadeTime);
 		}else{

@@ -497,9 +497,9 @@ public class Enemy : MonoBehaviour
 		UpdateAnim();
 
 
-		// mTimeDelta can be shortened when a phase ends partway through a frame. The leftover time
+		// timeDelta can be shortened when a phase ends partway through a frame. The leftover time
 		// carries into the next phase, so mElapsed starts exactly when awakening ends.
-		float mTimeDelta = Time.deltaTime;
+		float timeDelta = Time.deltaTime;
 
 
 
@@ -511,7 +511,7 @@ public class Enemy : MonoBehaviour
 			{	return;	}
 			// mWaitCounter has gone to zero or below. Its magnitude is the part of this frame that
 			// falls after the wait.
-			mTimeDelta = -mWaitCounter;
+			timeDelta = -mWaitCounter;
 
 			// エフェクト出現！
 			GameObject effInst = (GameObject)GameObject.Instantiate(AwakeingEffect, transform.position + AwakeingEffect.transform.position, Quaternion.identity);
@@ -529,12 +529,12 @@ public class Enemy : MonoBehaviour
 			Quaternion rotateTo = Quaternion.LookRotation(playerPos - mMoveTarget.position, Vector3.up);
 			transform.rotation = Quaternion.Lerp(transform.rotation, rotateTo, asScale);
 
-			mAwakeCounter -= mTimeDelta;
+			mAwakeCounter -= timeDelta;
 			if (mAwakeCounter > 0)
 			{ return; }
 			// The awakening overshoot becomes the first elapsed time of the action phase, so the
 			// peak timing does not drift by up to one frame.
-			mTimeDelta = -mAwakeCounter;
+			timeDelta = -mAwakeCounter;
 
 			SetAnimation("Attack");
 		}
@@ -550,13 +550,13 @@ public class Enemy : MonoBehaviour
 			if (!IsBustered && !IsGameDone)
 			{
 				if (null != mSuika && !mSuika.renderer.enabled &&
-					mElapsed < SuikaVisibleTime && SuikaVisibleTime <= mElapsed + mTimeDelta)
+					mElapsed < SuikaVisibleTime && SuikaVisibleTime <= mElapsed + timeDelta)
 				{
 					mSuika.renderer.enabled = true;
 				}
 
 				// 西瓜が来る
-				if (mElapsed < SuikaReleaseTime && SuikaReleaseTime <= mElapsed + mTimeDelta)
+				if (mElapsed < SuikaReleaseTime && SuikaReleaseTime <= mElapsed + timeDelta)
 				{
 					mSuikaStartPos = mSuika.transform.position;
 					// The melon flies for exactly the time left until the peak, so it arrives on
@@ -575,8 +575,8 @@ public class Enemy : MonoBehaviour
 				}
 				else if (mSuikaReleased && !mSuikaDone)
 				{
-					mSuikaFlowElapsed += mTimeDelta;
-					mSuika.transform.Rotate(0, mTimeDelta * SuikaRotateRate, 0);
+					mSuikaFlowElapsed += timeDelta;
+					mSuika.transform.Rotate(0, timeDelta * SuikaRotateRate, 0);
 					float rate = (mSuikaFlowElapsed / mSuikaFlowTime);
 					Vector3 suikaPos = Vector3.Lerp(mSuikaStartPos, mSuikaTargetPos, rate);
 					// The height is offset by SuikaVelY * (rate - rate²). This is zero at both
@@ -608,7 +608,7 @@ public class Enemy : MonoBehaviour
 		if (!IsBustered)
 		{
 			// 刃生成
-			if (mElapsed < BladeTime && BladeTime <= mElapsed + mTimeDelta)
+			if (mElapsed < BladeTime && BladeTime <= mElapsed + timeDelta)
 			{
 				mAttackStartPos = transform.position;
 				if (null != mTrail)
@@ -633,14 +633,14 @@ public class Enemy : MonoBehaviour
 			}
 
 
-			if (mElapsed < PeakTime && PeakTime <= mElapsed + mTimeDelta)
+			if (mElapsed < PeakTime && PeakTime <= mElapsed + timeDelta)
 			{
 				IsBestTiming = true;
 			}
 
 			// Reaching HitTime without being bustered counts as damage to the player. Kappa hits
 			// without a player reaction animation.
-			if (mElapsed < HitTime && HitTime <= mElapsed + mTimeDelta)
+			if (mElapsed < HitTime && HitTime <= mElapsed + timeDelta)
 			{
 				// 当たらなかったら死ぬ
 				GameSequence.Inst.PlayerDamaged(mType != Type.Kappa);
@@ -653,7 +653,7 @@ public class Enemy : MonoBehaviour
 
 
 
-		mElapsed += mTimeDelta;
+		mElapsed += timeDelta;
 
 		if (mElapsed >= LifeTime)
 		{

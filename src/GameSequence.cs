@@ -63,10 +63,10 @@ public class GameSequence : MonoBehaviour
 
 	bool IsBestTiming()
 	{
-		GameObject[] openeds = GameObject.FindGameObjectsWithTag("Enemy");
-		foreach (GameObject openedObj in openeds)
+		GameObject[] objects = GameObject.FindGameObjectsWithTag("Enemy");
+		foreach (GameObject enemyObj in objects)
 		{
-			Enemy enemy = openedObj.GetComponent<Enemy>();
+			Enemy enemy = enemyObj.GetComponent<Enemy>();
 			if (enemy.IsBestTiming)
 			{
 				return true;

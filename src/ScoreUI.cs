@@ -124,8 +124,8 @@ public class ScoreUI : MonoBehaviour
 				
 				s.transform.localPosition = new Vector3(a,b,mostdepth);
 				
-				int SylsNo = UnityEngine.Random.Range(0,IconSpriteNames.Length);
-				s.spriteName = IconSpriteNames[SylsNo].name;
+				int iconNo = UnityEngine.Random.Range(0,IconSpriteNames.Length);
+				s.spriteName = IconSpriteNames[iconNo].name;
 				
 				s.MakePixelPerfect();
 				
