@@ -69,7 +69,7 @@ public class ForceSender : MonoBehaviour {
 
 		// Rate goes from 0 up to 1 and back over each period; with a period near zero this divides
 		// by almost nothing.
-		float rate = Mathf.Sin((float)Mathf.PI*(mFreqDeltaTime / mFreqEndTime));
+		float rate = Mathf.Sin(Mathf.PI*(mFreqDeltaTime / mFreqEndTime));
 
 
 		// 渡す力

@@ -4,8 +4,6 @@ using UnityEngine;
 /// Every member is empty, so opening or closing this screen does nothing.
 /// </summary>
 public class HowToPlay : MonoBehaviour {
-	public HowToPlay() {
-	}
 	private void Start() {
 	}
 	private void Update() {

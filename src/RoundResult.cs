@@ -64,7 +64,7 @@ public class RoundResult : MonoBehaviour
 			animation.Play(ExitAnimName);
 			break;
 		case State.Hide:
-			GameSequence.CallState(global::GameSequence.State.GamePlay);
+			GameSequence.CallState(GameSequence.State.GamePlay);
 			gameObject.SetActive(false);
 			break;
 		}

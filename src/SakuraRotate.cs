@@ -13,7 +13,7 @@ public class SakuraRotate : MonoBehaviour {
 			Target.animation.Play(AnimName);
 		}else{
 			Target.animation[AnimName].time = 0;
-			Target.animation[AnimName].speed = 0;;
+			Target.animation[AnimName].speed = 0;
 		}
 	}
 }

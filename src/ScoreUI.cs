@@ -157,16 +157,16 @@ public class ScoreUI : MonoBehaviour
 	{
 			
 		switch(iType) {
-		case global::Score.GradeType.D :
+		case Score.GradeType.D :
 			PushIcon(IconTypes.D ,false );
 			break;
-		case global::Score.GradeType.C:
-		case global::Score.GradeType.B:
+		case Score.GradeType.C:
+		case Score.GradeType.B:
 				
 		PushIcon(IconTypes.CB , false);
 			break;
-		case global::Score.GradeType.S:
-		case global::Score.GradeType.A:
+		case Score.GradeType.S:
+		case Score.GradeType.A:
 				
 		// Grades A and S share one icon; only S plays the sprite's animation.
 		PushIcon(IconTypes.AS , iType ==  Score.GradeType.S );
